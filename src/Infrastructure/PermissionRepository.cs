@@ -1,0 +1,93 @@
+using SeldeLia.DevKit.Administration.Domain.Permissions;
+using SeldeLia.DevKit.Core.Extensions;
+using SeldeLia.DevKit.Infrastructure.Database;
+using MongoDB.Bson;
+using MongoDB.Driver;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+
+namespace SeldeLia.DevKit.Administration.Infrastructure;
+
+internal class PermissionRepository : MongoDbBaseAggregateRepository<Permission>, IPermissionRepository
+{
+    private readonly IMongoCollection<Permission> _permissions;
+
+    public PermissionRepository(AdministrationDbContext dbContext) : base(dbContext.Permissions)
+    {
+        _permissions = dbContext.Permissions;
+    }
+
+    public async Task<IEnumerable<Permission>> SearchAsync(string term, string groupName, int pageNumber, int recordsPerPage)
+    {
+        var filter = GetFilter(term, groupName);
+
+        var sort = Builders<Permission>.Sort.Descending(u => u.CreationTime.DateTime);
+
+        var permissions = await _permissions
+            .Find(filter)
+            .Sort(sort)
+            .Skip((recordsPerPage * (pageNumber - 1)))
+            .Limit(recordsPerPage)
+            .ToListAsync();
+
+        return permissions;
+    }
+
+    public async Task<long> CountAsync(string term, string groupName)
+    {
+        var filter = GetFilter(term, groupName);
+
+        var permissions = await _permissions.CountDocumentsAsync(filter);
+
+        return permissions;
+    }
+
+    private FilterDefinition<Permission> GetFilter(string term, string groupName)
+    {
+        var filterBuilder = Builders<Permission>.Filter;
+        var filters = new List<FilterDefinition<Permission>>();
+
+        if (!groupName.IsNullOrEmptyOrWhiteSpace())
+        {
+            filters.Add(filterBuilder.Eq(u => u.GroupName, groupName));
+        }
+
+        if (!term.IsNullOrEmptyOrWhiteSpace())
+        {
+            filters.Add(filterBuilder.Or
+                (
+                    filterBuilder.Regex(u => u.Id, new BsonRegularExpression(term, "i")),
+                    filterBuilder.Regex(u => u.GroupName, new BsonRegularExpression(term, "i")),
+                    filterBuilder.Regex(u => u.SystemName, new BsonRegularExpression(term, "i")),
+                    filterBuilder.Regex(u => u.DisplayName, new BsonRegularExpression(term, "i"))
+                )
+            );
+        }
+
+        return filters.Count > 0 ? filterBuilder.And(filters) : filterBuilder.Empty;
+    }
+
+    public async Task<IEnumerable<string>> GetGroupsName()
+    {
+        var groupsName = await _permissions
+            .Distinct<string>(field: nameof(Permission.GroupName), FilterDefinition<Permission>.Empty)
+            .ToListAsync();
+
+        return groupsName;
+    }
+
+    public bool DisplayNameIsUnique(string? roleId, string name)
+    {
+        var existingPermission = _permissions.Find(e => e.DisplayName == name).FirstOrDefault();
+
+        return existingPermission == null || existingPermission.Id == roleId;
+    }
+
+    public bool SystemNameIsUnique(string? roleId, string name)
+    {
+        var existingPermission = _permissions.Find(e => e.SystemName == name).FirstOrDefault();
+
+        return existingPermission == null || existingPermission.Id == roleId;
+    }
+}
