@@ -6,40 +6,10 @@ namespace SeldeLia.DevKit.Administration.Resources {
     // class via a tool like ResGen or Visual Studio.
     // To add or remove a member, edit your .ResX file then rerun ResGen
     // with the /str option, or rebuild your VS project.
-    [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "17.0.0.0")]
-    [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-    [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
-    public class AdministrationResource {
+    public partial class AdministrationResource {
         
         private static global::System.Resources.ResourceManager resourceMan;
         
-        private static global::System.Globalization.CultureInfo resourceCulture;
-        
-        [global::System.Diagnostics.CodeAnalysis.SuppressMessageAttribute("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
-        internal AdministrationResource() {
-        }
-
-        [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
-        public static global::System.Resources.ResourceManager ResourceManager {
-            get {
-                if (object.ReferenceEquals(resourceMan, null)) {
-                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("SeldeLia.DevKit.Administration.Resources.AdministrationResource", typeof(AdministrationResource).Assembly);
-                    resourceMan = temp;
-                }
-                return resourceMan;
-            }
-        }
-        
-        [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
-        public static global::System.Globalization.CultureInfo Culture {
-            get {
-                return resourceCulture;
-            }
-            set {
-                resourceCulture = value;
-            }
-        }
-
         public static string Actions {
             get {
                 return ResourceManager.GetString("Actions", resourceCulture);
@@ -207,31 +177,7 @@ namespace SeldeLia.DevKit.Administration.Resources {
                 return ResourceManager.GetString("Permission", resourceCulture);
             }
         }
-        
-        public static string Permission_DisplayName {
-            get {
-                return ResourceManager.GetString("Permission_DisplayName", resourceCulture);
-            }
-        }
-        
-        public static string Permission_GroupName {
-            get {
-                return ResourceManager.GetString("Permission_GroupName", resourceCulture);
-            }
-        }
-        
-        public static string Permission_SystemName {
-            get {
-                return ResourceManager.GetString("Permission_SystemName", resourceCulture);
-            }
-        }
-        
-        public static string Permissions {
-            get {
-                return ResourceManager.GetString("Permissions", resourceCulture);
-            }
-        }
-        
+                                        
         public static string Permissions1 {
             get {
                 return ResourceManager.GetString("Permissions1", resourceCulture);
@@ -249,13 +195,7 @@ namespace SeldeLia.DevKit.Administration.Resources {
                 return ResourceManager.GetString("Role", resourceCulture);
             }
         }
-        
-        public static string Role_DisplayName {
-            get {
-                return ResourceManager.GetString("Role_DisplayName", resourceCulture);
-            }
-        }
-        
+                
         public static string Role_Information {
             get {
                 return ResourceManager.GetString("Role_Information", resourceCulture);
@@ -267,13 +207,7 @@ namespace SeldeLia.DevKit.Administration.Resources {
                 return ResourceManager.GetString("Role_Operators_Count", resourceCulture);
             }
         }
-        
-        public static string Role_SystemName {
-            get {
-                return ResourceManager.GetString("Role_SystemName", resourceCulture);
-            }
-        }
-        
+                
         public static string Roles {
             get {
                 return ResourceManager.GetString("Roles", resourceCulture);

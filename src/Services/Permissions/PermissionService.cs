@@ -34,7 +34,7 @@ internal class PermissionService : ApplicationService, IPermissionService
 
     public async Task<Result<SearchOutputDto<GetPermissionDto>>> SearchPermissions(SearchPermissionsInputDto input)
     {
-        return await _requestDispatcher.SendQuery(new SearchPermissionsRequest(input.Term, input.GroupName, input.PageNumber, input.RecordsPerPage));
+        return await _requestDispatcher.SendQuery(new SearchPermissionsRequest(input.Term, input.GroupName, input.RecordsPerPage, input.PageNumber));
     }
 
     public async Task<Result<CommandResult>> CreatePermission(CreatePermissionDto input)
