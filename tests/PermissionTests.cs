@@ -51,13 +51,19 @@ public class PermissionTests
         Assert.Single((await host.Get<IPermissionService>().GetPermissions()).Value!);
     }
 
-    [Fact]
-    public async Task GetPermissions_SortsByGroupThenDisplayName()
+    private static async Task<ModuleHost> HostWithThreePermissions()
     {
-        using var host = new ModuleHost();
+        var host = new ModuleHost();
         await CreatePermission(host, "Edit", "Users_Edit", "Users");
         await CreatePermission(host, "View", "Admin_View", "Admin");
         await CreatePermission(host, "Create", "Admin_Create", "Admin");
+        return host;
+    }
+
+    [Fact]
+    public async Task GetPermissions_SortsByGroupThenDisplayName()
+    {
+        using var host = await HostWithThreePermissions();
 
         var permissions = (await host.Get<IPermissionService>().GetPermissions()).Value!;
 
@@ -67,10 +73,7 @@ public class PermissionTests
     [Fact]
     public async Task GetPermissionGroups_GivesEachGroupOnce()
     {
-        using var host = new ModuleHost();
-        await CreatePermission(host, "Edit", "Users_Edit", "Users");
-        await CreatePermission(host, "View", "Admin_View", "Admin");
-        await CreatePermission(host, "Create", "Admin_Create", "Admin");
+        using var host = await HostWithThreePermissions();
 
         var groups = (await host.Get<IPermissionService>().GetPermissionGroups()).Value!;
 
