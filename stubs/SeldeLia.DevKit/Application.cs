@@ -21,29 +21,34 @@ namespace SeldeLia.DevKit.Application.Commands
     {
     }
 
-    public abstract class BaseCommandHandler(IRequestDispatcher requestDispatcher, ILogger logger)
+    public abstract class BaseCommandHandler
     {
-        protected readonly ILogger _logger = logger;
+        private readonly IRequestDispatcher _requestDispatcher;
+
+        protected BaseCommandHandler(IRequestDispatcher requestDispatcher, ILogger logger) => _requestDispatcher = requestDispatcher;
 
         protected async Task PublishDomainEventsAsync(IEnumerable<IDomainEvent> domainEvents)
         {
             foreach (var domainEvent in domainEvents)
-                await requestDispatcher.PublishEvent(domainEvent);
+                await _requestDispatcher.PublishEvent(domainEvent);
         }
     }
 }
 
 namespace SeldeLia.DevKit.Application.Queries
 {
-    public abstract class BaseQuery<T>(QueryOptions? options = null) : IRequest<T>
+    public abstract class BaseQuery<T> : IRequest<T>
     {
-        public QueryOptions? Options { get; } = options;
+        protected BaseQuery(QueryOptions? options = null)
+        {
+        }
     }
 
-    public abstract class BaseQueryHandler(IMapper mapper, ILogger logger)
+    public abstract class BaseQueryHandler
     {
-        protected readonly IMapper _mapper = mapper;
-        protected readonly ILogger _logger = logger;
+        protected readonly IMapper _mapper;
+
+        protected BaseQueryHandler(IMapper mapper, ILogger logger) => _mapper = mapper;
     }
 }
 
