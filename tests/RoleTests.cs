@@ -93,7 +93,8 @@ public class RoleTests
 
         Assert.Equal("The admin role's system name can not be changed.", renamed.Error);
         Assert.True(relabelled.IsSuccess, relabelled.Error);
-        Assert.Equal(("Administrators", "Admin"), ((await roles.GetRole(id)).Value!.DisplayName, (await roles.GetRole(id)).Value!.SystemName));
+        var role = (await roles.GetRole(id)).Value!;
+        Assert.Equal(("Administrators", "Admin"), (role.DisplayName, role.SystemName));
     }
 
     [Fact]
