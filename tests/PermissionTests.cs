@@ -86,17 +86,20 @@ public class PermissionTests
         using var host = new ModuleHost();
         for (var i = 1; i <= 5; i++)
             await CreatePermission(host, $"Edit {i}", $"Posts_Edit{i}", "Posts");
-        var otherGroup = await CreatePermission(host, "Edit pages", "Pages_Edit", "Pages");
+        var otherGroup = await CreatePermission(host, "Edit pages (all)", "Pages_Edit", "Pages");
         var search = host.Get<IPermissionService>();
 
         var page = (await search.SearchPermissions(new SearchPermissionsInputDto { Term = "posts_EDIT", PageNumber = 2, RecordsPerPage = 3 })).Value!;
         var byGroup = (await search.SearchPermissions(new SearchPermissionsInputDto { Term = "edit", GroupName = "Pages", RecordsPerPage = 10 })).Value!;
         var byId = (await search.SearchPermissions(new SearchPermissionsInputDto { Term = otherGroup, RecordsPerPage = 10 })).Value!;
+        // The term is text as typed, not a pattern.
+        var asTyped = (await search.SearchPermissions(new SearchPermissionsInputDto { Term = "(all", RecordsPerPage = 10 })).Value!;
 
         Assert.Equal(5L, page.TotalRecords);
         Assert.Equal(["Posts_Edit2", "Posts_Edit1"], page.Items.Select(p => p.SystemName));
         Assert.Equal((1L, "Pages_Edit"), (byGroup.TotalRecords, byGroup.Items.Single().SystemName));
         Assert.Equal(otherGroup, byId.Items.Single().Id);
+        Assert.Equal(otherGroup, asTyped.Items.Single().Id);
     }
 
     [Fact]

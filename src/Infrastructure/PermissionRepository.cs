@@ -5,6 +5,7 @@ using MongoDB.Bson;
 using MongoDB.Driver;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 
 namespace SeldeLia.DevKit.Administration.Infrastructure;
@@ -57,10 +58,10 @@ internal class PermissionRepository : MongoDbBaseAggregateRepository<Permission>
         {
             filters.Add(filterBuilder.Or
                 (
-                    filterBuilder.Regex(u => u.Id, new BsonRegularExpression(term, "i")),
-                    filterBuilder.Regex(u => u.GroupName, new BsonRegularExpression(term, "i")),
-                    filterBuilder.Regex(u => u.SystemName, new BsonRegularExpression(term, "i")),
-                    filterBuilder.Regex(u => u.DisplayName, new BsonRegularExpression(term, "i"))
+                    filterBuilder.Regex(u => u.Id, new BsonRegularExpression(Regex.Escape(term), "i")),
+                    filterBuilder.Regex(u => u.GroupName, new BsonRegularExpression(Regex.Escape(term), "i")),
+                    filterBuilder.Regex(u => u.SystemName, new BsonRegularExpression(Regex.Escape(term), "i")),
+                    filterBuilder.Regex(u => u.DisplayName, new BsonRegularExpression(Regex.Escape(term), "i"))
                 )
             );
         }
