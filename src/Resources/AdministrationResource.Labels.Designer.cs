@@ -8,8 +8,6 @@ namespace SeldeLia.DevKit.Administration.Resources {
     // with the /str option, or rebuild your VS project.
     public partial class AdministrationResource {
         
-        private static global::System.Resources.ResourceManager resourceMan;
-        
         public static string Actions {
             get {
                 return ResourceManager.GetString("Actions", resourceCulture);
@@ -177,7 +175,7 @@ namespace SeldeLia.DevKit.Administration.Resources {
                 return ResourceManager.GetString("Permission", resourceCulture);
             }
         }
-                                        
+        
         public static string Permissions1 {
             get {
                 return ResourceManager.GetString("Permissions1", resourceCulture);
@@ -195,7 +193,7 @@ namespace SeldeLia.DevKit.Administration.Resources {
                 return ResourceManager.GetString("Role", resourceCulture);
             }
         }
-                
+        
         public static string Role_Information {
             get {
                 return ResourceManager.GetString("Role_Information", resourceCulture);
@@ -207,7 +205,7 @@ namespace SeldeLia.DevKit.Administration.Resources {
                 return ResourceManager.GetString("Role_Operators_Count", resourceCulture);
             }
         }
-                
+        
         public static string Roles {
             get {
                 return ResourceManager.GetString("Roles", resourceCulture);
