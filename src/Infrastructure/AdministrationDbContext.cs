@@ -23,7 +23,7 @@ internal class AdministrationDbContext : MongoDbContext
         }));
         Permissions.Indexes.CreateOne(new CreateIndexModel<Permission>(Builders<Permission>.IndexKeys.Ascending(x => x.SystemName), new CreateIndexOptions
         {
-            Name = nameof(Role.SystemName),
+            Name = nameof(Permission.SystemName),
             Unique = true
         }));
     }

@@ -78,17 +78,17 @@ internal class PermissionRepository : MongoDbBaseAggregateRepository<Permission>
         return groupsName;
     }
 
-    public bool DisplayNameIsUnique(string? roleId, string name)
+    public bool DisplayNameIsUnique(string? permissionId, string name)
     {
         var existingPermission = _permissions.Find(e => e.DisplayName == name).FirstOrDefault();
 
-        return existingPermission == null || existingPermission.Id == roleId;
+        return existingPermission == null || existingPermission.Id == permissionId;
     }
 
-    public bool SystemNameIsUnique(string? roleId, string name)
+    public bool SystemNameIsUnique(string? permissionId, string name)
     {
         var existingPermission = _permissions.Find(e => e.SystemName == name).FirstOrDefault();
 
-        return existingPermission == null || existingPermission.Id == roleId;
+        return existingPermission == null || existingPermission.Id == permissionId;
     }
 }

@@ -21,9 +21,9 @@ internal class RoleAccessorService : IRoleAccessorService
 
     public async Task<IEnumerable<GetRoleContractDto>> GetRoles()
     {
-        var operator_s = await _roleRepository.GetListAsync();
+        var roles = await _roleRepository.GetListAsync();
 
-        return _mapper.Map<IEnumerable<GetRoleContractDto>>(operator_s);
+        return _mapper.Map<IEnumerable<GetRoleContractDto>>(roles);
     }
 
     public async Task<IEnumerable<string>> GetRolePermissions(IEnumerable<string> roles)
