@@ -28,7 +28,7 @@ internal class PermissionRepository : MongoDbBaseAggregateRepository<Permission>
         var permissions = await _permissions
             .Find(filter)
             .Sort(sort)
-            .Skip((recordsPerPage * (pageNumber - 1)))
+            .Skip(recordsPerPage * (pageNumber - 1))
             .Limit(recordsPerPage)
             .ToListAsync();
 
@@ -39,9 +39,7 @@ internal class PermissionRepository : MongoDbBaseAggregateRepository<Permission>
     {
         var filter = GetFilter(term, groupName);
 
-        var permissions = await _permissions.CountDocumentsAsync(filter);
-
-        return permissions;
+        return await _permissions.CountDocumentsAsync(filter);
     }
 
     private FilterDefinition<Permission> GetFilter(string term, string groupName)

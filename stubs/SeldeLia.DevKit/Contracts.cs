@@ -79,6 +79,6 @@ namespace SeldeLia.DevKit.Contracts.Services
     public class UserAccessorService(IReadOnlyDictionary<string, string[]> operatorRoles) : IUserAccessorService
     {
         public Task<long> OperatorsCountByRole(string roleSystemName) =>
-            Task.FromResult((long)operatorRoles.Values.Count(roles => roles.Contains(roleSystemName)));
+            Task.FromResult(operatorRoles.Values.LongCount(roles => roles.Contains(roleSystemName)));
     }
 }

@@ -36,8 +36,7 @@ internal class GetRolesUseCase : BaseQueryHandler, IRequestHandler<GetRolesReque
         // these items is what the method returns.
         foreach (var item in rolesDto)
         {
-            var count = await _userAccessorService.OperatorsCountByRole(item.SystemName);
-            item.OperatorsCount = count;
+            item.OperatorsCount = await _userAccessorService.OperatorsCountByRole(item.SystemName);
         }
 
         return rolesDto;
