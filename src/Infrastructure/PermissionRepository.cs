@@ -54,12 +54,13 @@ internal class PermissionRepository : MongoDbBaseAggregateRepository<Permission>
 
         if (!term.IsNullOrEmptyOrWhiteSpace())
         {
+            var pattern = Regex.Escape(term);
             filters.Add(filterBuilder.Or
                 (
-                    filterBuilder.Regex(u => u.Id, new BsonRegularExpression(Regex.Escape(term), "i")),
-                    filterBuilder.Regex(u => u.GroupName, new BsonRegularExpression(Regex.Escape(term), "i")),
-                    filterBuilder.Regex(u => u.SystemName, new BsonRegularExpression(Regex.Escape(term), "i")),
-                    filterBuilder.Regex(u => u.DisplayName, new BsonRegularExpression(Regex.Escape(term), "i"))
+                    filterBuilder.Regex(u => u.Id, new BsonRegularExpression(pattern, "i")),
+                    filterBuilder.Regex(u => u.GroupName, new BsonRegularExpression(pattern, "i")),
+                    filterBuilder.Regex(u => u.SystemName, new BsonRegularExpression(pattern, "i")),
+                    filterBuilder.Regex(u => u.DisplayName, new BsonRegularExpression(pattern, "i"))
                 )
             );
         }
